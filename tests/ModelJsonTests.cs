@@ -79,7 +79,7 @@ namespace EVMEMEX.Online.Models.Tests
             Assert.Equal("frozen", (string)status["key"]);
             Assert.Equal(4, (int)temp["expireTurn"]);
             Assert.Equal(13, moved.matchVersion);
-            Assert.Equal(GlobalZoneType.Field, moved.cards[0].zone);
+            Assert.Equal("c1", moved.cards[0].id);
             Assert.False(batch.success);
             Assert.Equal("stale", batch.errorMessage);
         }
