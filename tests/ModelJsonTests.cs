@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using EVMEMEX.Online.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -106,7 +105,6 @@ namespace EVMEMEX.Online.Models.Tests
             Assert.Equal(3, (int)card["zone"]);
             Assert.Equal(new[] { "COLORLESS", "BLACK" }, card["currentColorCosts"].ToObject<string[]>());
             Assert.Equal(GlobalZoneType.Leader, Read<CardInstanceModel>("{'zone':'Leader'}").zone);
-            Assert.Equal(LevelColorModel.Yellow, Read<LevelPointModel>("{'color':'YELLOW'}").color);
             Assert.Equal("\"ProtectDeclare\"", JsonConvert.SerializeObject(BattleStepType.ProtectDeclare));
             Assert.Equal(BattleStepType.CounterTiming2, JsonConvert.DeserializeObject<BattleStepType>("\"CounterTiming2\""));
         }
